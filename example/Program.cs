@@ -53,8 +53,7 @@ public static class Program {
 			Contact("OnCollisionEnter2D", frog, stand);
 		}
 		else if (words[0] == "fly") {
-			var fly = Object.FindObjectsOfType<Collider2D>().Where(c => c.gameObject.tag == "Fly")
-				.OrderBy(c => System.Math.Abs(c.transform.position.x - frog.transform.position.x) + System.Math.Abs(c.transform.position.y - frog.transform.position.y)).FirstOrDefault();
+			var fly = Flies().OrderBy(c => System.Math.Abs(c.transform.position.x - frog.transform.position.x) + System.Math.Abs(c.transform.position.y - frog.transform.position.y)).FirstOrDefault();
 			if (fly == null)
 				return "no fly";
 			frog.SendMessage("OnTriggerEnter2D", fly);
@@ -71,6 +70,8 @@ public static class Program {
 		}
 		return null;
 	}
+
+	static System.Collections.Generic.IEnumerable<Collider2D> Flies() => Object.FindObjectsOfType<Collider2D>().Where(c => c.gameObject.tag == "Fly");
 
 	static void Rest(GameObject frog) {
 		var height = (stand.GetComponent<BoxCollider2D>().size.y + frog.GetComponent<BoxCollider2D>().size.y) / 2;
@@ -94,7 +95,7 @@ public static class Program {
 			+ " | collider " + (p.boxCollider.enabled ? "on" : "off") + " | music " + (p.music.gameObject.activeSelf ? "on" : "off")
 			+ " | skins " + string.Join(",", skins.Where(s => s != null))
 			+ " | platforms " + Object.FindObjectsOfType<SinglePlatformBehaviour>().Length
-			+ " | flies " + Object.FindObjectsOfType<Collider2D>().Count(c => c.gameObject.tag == "Fly")
+			+ " | flies " + Flies().Count()
 			+ " | clouds " + string.Join(" ", clouds);
 	}
 
