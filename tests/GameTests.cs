@@ -1,4 +1,4 @@
-// One test a job of the game, through the level that example/ builds and its commands.
+// Tests of the game's features, through the level that example/ builds and its commands.
 using System.IO;
 using System.Linq;
 using GooglePlayGames;
